@@ -30,7 +30,7 @@ public class GameManager : MonoBehaviour
     {
         if (score == -1337)
         {
-            iv = SetIV();
+            iv = CreateIV();
             byte[] key = LoadKeyfile(winfilePath);
             if (key != null)
             {
@@ -64,13 +64,13 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    byte[] SetIV()
+    byte[] CreateIV()
     {
         byte[] iv = { 9, 59, 202, 213, 13, 62, 108, 125, 224, 15, 10, 159, 13, 51, 70, 1 };
-        byte validationKey = 66;
+        byte xorKey = 66;
         for (int i = 0; i < iv.Length; i++)
         {
-            iv[i] ^= validationKey; // XOR each byte with the key
+            iv[i] ^= xorKey; // XOR each byte with the key
         }
         return iv;
     }
